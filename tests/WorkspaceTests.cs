@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -50,6 +51,24 @@ public class WorkspaceTests : Fresh {
       form => { Assert.Single(Matrix.Load()); Click(form, "移除"); }, Answer("移除「工作」？浏览器数据会保留在本机。", DialogResult.Yes),
       form => Assert.True(Shows(form, "还没有浏览器配置")), Close);
     Assert.Empty(Matrix.Load());
+  }
+
+  [Fact]
+  public void OpenStartsTheBrowserWithTheProfilesOwnFolderOrSaysItIsMissing() {
+    var edge = Sample("生活", "Edge");
+    Matrix.Save(new List<Profile> { edge });
+    // A recorder at the path where BrowserPath looks for Chrome under Mono.
+    var chrome = Path.Combine(Folder, "Google", "Chrome", "Application", "chrome.exe"); var log = chrome + ".log";
+    Directory.CreateDirectory(Path.GetDirectoryName(chrome));
+    File.WriteAllText(chrome, "#!/bin/sh\nprintf '%s\\n' \"$@\" >> \"$0.log\"\n");
+    Process.Start("chmod", "+x \"" + chrome + "\"").WaitForExit();
+    Main(form => Click(form, "＋ 新建配置"), Fill("工作", "https://example.com/a?b=1", browser => Assert.Equal("Chrome", browser.SelectedItem)),
+      form => Click(form, "打开窗口"), form => { Select(form, 0); Click(form, "打开窗口"); }, Answer("找不到 Edge，请先安装浏览器。"), Close);
+    var folder = Path.Combine(Matrix.Data, "Profiles", Matrix.Load()[1].Id);
+    Assert.True(SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= 3, 10000));
+    Thread.Sleep(500);
+    Assert.Equal(new[] { "--user-data-dir=" + folder, "--new-window", "https://example.com/a?b=1" }, File.ReadAllLines(log));
+    Assert.True(Directory.Exists(folder)); Assert.False(Directory.Exists(Path.Combine(Matrix.Data, "Profiles", edge.Id)));
   }
 
   [Theory]
