@@ -13,6 +13,12 @@ public class MatrixTests {
   }
 
   [Fact]
+  public void ProductPageLiesWhereTheFooterLinkOpensIt() {
+    var page = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "index.html"));
+    Assert.StartsWith("<!DOCTYPE html>", page); Assert.Contains("<title>矩阵工作台", page);
+  }
+
+  [Fact]
   public void ValidChecksIdNameBrowserAndStartPage() {
     Func<Action<Profile>, bool> valid = change => { var p = new Profile { Id = Guid.NewGuid().ToString("N"), Name = "工作", Browser = "Edge", Home = "https://example.com/path?q=1" }; change(p); return Matrix.Valid(p); };
     Assert.True(valid(p => { }));
