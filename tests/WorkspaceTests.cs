@@ -47,8 +47,9 @@ public class WorkspaceTests : Fresh {
   [Fact]
   public void RemoveAsksFirstAndKeepsTheProfileOnNo() {
     Matrix.Save(new List<Profile> { Sample("工作") });
-    Main(form => { Select(form, 0); Click(form, "移除"); }, Answer("移除「工作」？浏览器数据会保留在本机。", DialogResult.No),
-      form => { Assert.Single(Matrix.Load()); Click(form, "移除"); }, Answer("移除「工作」？浏览器数据会保留在本机。", DialogResult.Yes),
+    var prompt = "移除「工作」？浏览器数据会保留在本机。";
+    Main(form => { Select(form, 0); Click(form, "移除"); }, Answer(prompt, DialogResult.No),
+      form => { Assert.Single(Matrix.Load()); Click(form, "移除"); }, Answer(prompt, DialogResult.Yes),
       form => Assert.True(Shows(form, "还没有浏览器配置")), Close);
     Assert.Empty(Matrix.Load());
   }
@@ -64,11 +65,11 @@ public class WorkspaceTests : Fresh {
     Process.Start("chmod", "+x \"" + chrome + "\"").WaitForExit();
     Main(form => Click(form, "＋ 新建配置"), Fill("工作", "https://example.com/a?b=1", browser => Assert.Equal("Chrome", browser.SelectedItem)),
       form => Click(form, "打开窗口"), form => { Select(form, 0); Click(form, "打开窗口"); }, Answer("找不到 Edge，请先安装浏览器。"), Close);
-    var folder = Path.Combine(Matrix.Data, "Profiles", Matrix.Load()[1].Id);
+    var folder = Matrix.ProfileDirectory(Matrix.Load()[1]);
     Assert.True(SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= 3, 10000));
     Thread.Sleep(500);
     Assert.Equal(new[] { "--user-data-dir=" + folder, "--new-window", "https://example.com/a?b=1" }, File.ReadAllLines(log));
-    Assert.True(Directory.Exists(folder)); Assert.False(Directory.Exists(Path.Combine(Matrix.Data, "Profiles", edge.Id)));
+    Assert.True(Directory.Exists(folder)); Assert.False(Directory.Exists(Matrix.ProfileDirectory(edge)));
   }
 
   [Theory]
