@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -107,7 +108,7 @@ internal sealed class Workspace : Form {
     var link = new LinkLabel { Text = "产品介绍", Font = SmallFont, AutoSize = true, Anchor = AnchorStyles.Right, LinkColor = Emerald, ActiveLinkColor = Ink, LinkBehavior = LinkBehavior.HoverUnderline };
     // Opens index.html from the program's own folder through the shell, so the default handler for
     // .html files shows it.
-    link.LinkClicked += (s, e) => Execute(() => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "index.html")) { UseShellExecute = true }));
+    link.LinkClicked += (s, e) => Execute(() => Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "index.html")) { UseShellExecute = true }));
     footer.Controls.Add(link, 1, 0); return footer;
   }
 
