@@ -18,11 +18,11 @@ internal sealed class Workspace : Form {
   private readonly TableLayoutPanel empty;
   private readonly Button open, edit, remove;
   private readonly DataGridView list = new DataGridView();
-  private readonly Label count = Copy("", SmallFont, Muted, ContentAlignment.MiddleRight);
-  private readonly Label selectionName = Copy("", SectionFont, Ink);
-  private readonly Label selectionBrowser = Copy("", LabelFont, Emerald);
-  private readonly Label homeCaption = Copy("起始页", SmallFont, Muted);
-  private readonly Label selectionHome = Copy("", BodyFont, Ink);
+  private readonly Label count = TextLabel("", SmallFont, Muted, ContentAlignment.MiddleRight);
+  private readonly Label selectionName = TextLabel("", SectionFont, Ink);
+  private readonly Label selectionBrowser = TextLabel("", LabelFont, Emerald);
+  private readonly Label homeCaption = TextLabel("起始页", SmallFont, Muted);
+  private readonly Label selectionHome = TextLabel("", BodyFont, Ink);
   private readonly ToolTip detailsTip = new ToolTip();
   /// <summary>
   /// Loaded during field initialisation, before the constructor body builds any controls.
@@ -38,15 +38,15 @@ internal sealed class Workspace : Form {
     hero.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 152));
     hero.RowStyles.Add(new RowStyle(SizeType.Percent, 66));
     hero.RowStyles.Add(new RowStyle(SizeType.Percent, 34));
-    hero.Controls.Add(Copy("浏览器配置", TitleFont, Color.White), 0, 0);
-    hero.Controls.Add(Copy("在本机管理和打开独立的 Chrome / Edge 浏览器窗口", BodyFont, Color.FromArgb(195, 216, 205)), 0, 1);
-    var create = Action("＋ 新建配置", () => Change(null), true); create.Anchor = AnchorStyles.Left | AnchorStyles.Right; hero.Controls.Add(create, 1, 0); hero.SetRowSpan(create, 2); root.Controls.Add(hero, 0, 0);
+    hero.Controls.Add(TextLabel("浏览器配置", TitleFont, Color.White), 0, 0);
+    hero.Controls.Add(TextLabel("在本机管理和打开独立的 Chrome / Edge 浏览器窗口", BodyFont, Color.FromArgb(195, 216, 205)), 0, 1);
+    var create = ActionButton("＋ 新建配置", () => Change(null), true); create.Anchor = AnchorStyles.Left | AnchorStyles.Right; hero.Controls.Add(create, 1, 0); hero.SetRowSpan(create, 2); root.Controls.Add(hero, 0, 0);
     var main = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = Padding.Empty, Padding = new Padding(28, 22, 28, 2), ColumnCount = 2, RowCount = 1 };
     main.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100)); main.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 290)); main.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
     var cardHost = Stack(55, 0) ; cardHost.Margin = new Padding(0, 0, 16, 0); cardHost.BackColor = Card; cardHost.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
     var listHeader = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = Padding.Empty, Padding = new Padding(18, 0, 18, 0), ColumnCount = 2, RowCount = 1 };
     listHeader.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100)); listHeader.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize)); listHeader.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-    listHeader.Controls.Add(Copy("配置列表", SectionFont, Ink), 0, 0); count.AutoSize = true; listHeader.Controls.Add(count, 1, 0);
+    listHeader.Controls.Add(TextLabel("配置列表", SectionFont, Ink), 0, 0); count.AutoSize = true; listHeader.Controls.Add(count, 1, 0);
     cardHost.Controls.Add(listHeader, 0, 0);
     ConfigureList();
     var stateHost = new Panel { Dock = DockStyle.Fill, Margin = Padding.Empty };
@@ -57,7 +57,7 @@ internal sealed class Workspace : Form {
     main.Controls.Add(cardHost, 0, 0);
     // These buttons must exist before SelectionCard places them and before RefreshList calls
     // UpdateStatus, which sets their Enabled state.
-    open = Action("打开窗口", OpenProfile, true); edit = Action("编辑", () => Change(Selected)); remove = Action("移除", RemoveProfile); remove.ForeColor = Danger;
+    open = ActionButton("打开窗口", OpenProfile, true); edit = ActionButton("编辑", () => Change(Selected)); remove = ActionButton("移除", RemoveProfile); remove.ForeColor = Danger;
     main.Controls.Add(SelectionCard(), 1, 0);  root.Controls.Add(main, 0, 1); root.Controls.Add(Footer(), 0, 2); Controls.Add(root);
     // The refreshing flag mutes SelectionChanged while RefreshList clears and re-adds rows, which
     // would otherwise fire it once per row. Enter is suppressed so the grid does not also move to
@@ -88,14 +88,14 @@ internal sealed class Workspace : Form {
 
   private TableLayoutPanel EmptyState() {
     var host = Stack(0, 40, 42, 42, 0); host.BackColor = Card; host.Padding = new Padding(12, 0, 12, 0);
-    host.Controls.Add(Copy("还没有浏览器配置", SectionFont, Ink, ContentAlignment.MiddleCenter), 0, 1);
-    var hint = Copy("添加一个 Chrome 或 Edge 配置来开始。", BodyFont, Muted, ContentAlignment.TopCenter); hint.Padding = new Padding(0, 5, 0, 0); host.Controls.Add(hint, 0, 2);
-    var first = Action("创建第一个配置", () => Change(null)); first.Anchor = AnchorStyles.None; first.Width = 152; host.Controls.Add(first, 0, 3); return host;
+    host.Controls.Add(TextLabel("还没有浏览器配置", SectionFont, Ink, ContentAlignment.MiddleCenter), 0, 1);
+    var hint = TextLabel("添加一个 Chrome 或 Edge 配置来开始。", BodyFont, Muted, ContentAlignment.TopCenter); hint.Padding = new Padding(0, 5, 0, 0); host.Controls.Add(hint, 0, 2);
+    var first = ActionButton("创建第一个配置", () => Change(null)); first.Anchor = AnchorStyles.None; first.Width = 152; host.Controls.Add(first, 0, 3); return host;
   }
 
   private TableLayoutPanel SelectionCard() {
     var card = Stack(26, 40, 30, 50, 25, 0, 42, 44); card.BackColor = Tint; card.Padding = new Padding(20, 16, 20, 16);
-    card.Controls.Add(Copy("所选配置", SmallFont, Emerald), 0, 0); card.Controls.Add(selectionName, 0, 1); card.Controls.Add(selectionBrowser, 0, 2); card.Controls.Add(homeCaption, 0, 3); homeCaption.TextAlign = ContentAlignment.BottomLeft; card.Controls.Add(selectionHome, 0, 4); open.Dock = DockStyle.Fill; card.Controls.Add(open, 0, 6);
+    card.Controls.Add(TextLabel("所选配置", SmallFont, Emerald), 0, 0); card.Controls.Add(selectionName, 0, 1); card.Controls.Add(selectionBrowser, 0, 2); card.Controls.Add(homeCaption, 0, 3); homeCaption.TextAlign = ContentAlignment.BottomLeft; card.Controls.Add(selectionHome, 0, 4); open.Dock = DockStyle.Fill; card.Controls.Add(open, 0, 6);
     var actions = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = new Padding(0, 8, 0, 0), ColumnCount = 2, RowCount = 1 };
     actions.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50)); actions.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50)); actions.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
     edit.Dock = remove.Dock = DockStyle.Fill; edit.Margin = new Padding(0, 0, 4, 0); remove.Margin = new Padding(4, 0, 0, 0); actions.Controls.Add(edit, 0, 0); actions.Controls.Add(remove, 1, 0); card.Controls.Add(actions, 0, 7); return card;
@@ -104,7 +104,7 @@ internal sealed class Workspace : Form {
   private Control Footer() {
     var footer = new TableLayoutPanel { Dock = DockStyle.Fill, Margin = Padding.Empty, Padding = new Padding(28, 0, 28, 0), ColumnCount = 2, RowCount = 1 };
     footer.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100)); footer.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize)); footer.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-    footer.Controls.Add(Copy("登录和退出请在浏览器窗口内操作", SmallFont, Muted), 0, 0);
+    footer.Controls.Add(TextLabel("登录和退出请在浏览器窗口内操作", SmallFont, Muted), 0, 0);
     var link = new LinkLabel { Text = "产品介绍", Font = SmallFont, AutoSize = true, Anchor = AnchorStyles.Right, LinkColor = Emerald, ActiveLinkColor = Ink, LinkBehavior = LinkBehavior.HoverUnderline };
     // Opens index.html from the program's own folder through the shell, so the default handler for
     // .html files shows it.
@@ -122,7 +122,7 @@ internal sealed class Workspace : Form {
   /// UseMnemonic is off so an "&amp;" in a profile name is shown literally rather than as an
   /// access-key marker.
   /// </summary>
-  private static Label Copy(string text, Font font, Color color, ContentAlignment alignment = ContentAlignment.MiddleLeft) => new Label { Text = text, Font = font, ForeColor = color, TextAlign = alignment, Dock = DockStyle.Fill, Margin = Padding.Empty, AutoEllipsis = true, UseMnemonic = false };
+  private static Label TextLabel(string text, Font font, Color color, ContentAlignment alignment = ContentAlignment.MiddleLeft) => new Label { Text = text, Font = font, ForeColor = color, TextAlign = alignment, Dock = DockStyle.Fill, Margin = Padding.Empty, AutoEllipsis = true, UseMnemonic = false };
   /// <summary>
   /// Relies on RefreshList storing each Profile in its row's Tag.
   /// </summary>
@@ -135,7 +135,7 @@ internal sealed class Workspace : Form {
     // the disabled state visible.
     button.EnabledChanged += (s, e) => { button.BackColor = button.Enabled ? primary ? Emerald : Card : Paper; button.FlatAppearance.BorderColor = button.Enabled && primary ? Emerald : Line; }; return button;
   }
-  private Button Action(string text, Action action, bool primary = false) { var button = StyledButton(text, primary); button.Click += (s, e) => Execute(action); return button; }
+  private Button ActionButton(string text, Action action, bool primary = false) { var button = StyledButton(text, primary); button.Click += (s, e) => Execute(action); return button; }
   /// <summary>
   /// Every user action runs through here, so any exception is shown as an error box instead of
   /// ending the program.
@@ -184,7 +184,7 @@ internal sealed class Workspace : Form {
       save.Click += (s, e) => { var profile = new Profile { Id = current == null ? Guid.NewGuid().ToString("N") : current.Id, Name = name.Text.Trim(), Browser = (string)browser.SelectedItem, Home = string.IsNullOrWhiteSpace(home.Text) ? "about:blank" : home.Text.Trim() }; if (!Matrix.Valid(profile)) { MessageBox.Show(dialog, "请输入名称和有效的 HTTP(S) 网址，也可以将起始页留空。", Text); return; } try { var next = profiles.ToList(); if (current == null) next.Add(profile); else next[next.IndexOf(current)] = profile; Commit(next, profile.Id); dialog.DialogResult = DialogResult.OK; } catch (Exception ex) { MessageBox.Show(dialog, ex.Message, Text); } };
       // The 0-height row 9 absorbs spare height, which keeps the buttons pinned to the bottom.
       var fields = Stack(45, 15, 23, 31, 23, 31, 23, 31, 25, 0, 38); fields.Padding = new Padding(26, 18, 26, 24);
-      fields.Controls.Add(Copy(title, SectionFont, Ink), 0, 0); fields.Controls.Add(Copy("名称", LabelFont, Ink), 0, 2); fields.Controls.Add(name, 0, 3); fields.Controls.Add(Copy("浏览器", LabelFont, Ink), 0, 4); fields.Controls.Add(browser, 0, 5); fields.Controls.Add(Copy("起始页", LabelFont, Ink), 0, 6); fields.Controls.Add(home, 0, 7); fields.Controls.Add(Copy("输入 HTTP(S) 网址，或留空以打开空白页。", SmallFont, Muted), 0, 8);
+      fields.Controls.Add(TextLabel(title, SectionFont, Ink), 0, 0); fields.Controls.Add(TextLabel("名称", LabelFont, Ink), 0, 2); fields.Controls.Add(name, 0, 3); fields.Controls.Add(TextLabel("浏览器", LabelFont, Ink), 0, 4); fields.Controls.Add(browser, 0, 5); fields.Controls.Add(TextLabel("起始页", LabelFont, Ink), 0, 6); fields.Controls.Add(home, 0, 7); fields.Controls.Add(TextLabel("输入 HTTP(S) 网址，或留空以打开空白页。", SmallFont, Muted), 0, 8);
       // Right-to-left flow puts save, added first, at the far right with cancel to its left.
       var actions = new FlowLayoutPanel { Dock = DockStyle.Fill, Margin = Padding.Empty, FlowDirection = FlowDirection.RightToLeft, WrapContents = false }; save.Width = cancel.Width = 96; cancel.Margin = new Padding(0, 0, 8, 0); actions.Controls.AddRange(new Control[] { save, cancel }); fields.Controls.Add(actions, 0, 10);
       dialog.Controls.Add(fields); dialog.AcceptButton = save; dialog.CancelButton = cancel; dialog.ActiveControl = name; dialog.ShowDialog(this);
